@@ -1,0 +1,142 @@
+using System;
+using System.IO;
+using System.IO.IsolatedStorage;
+using System.Windows;
+
+using Microsoft.Xna.Framework.Media;
+using System.Windows.Controls;
+using System.Windows.Media.Imaging;
+using Microsoft.Phone;
+using Microsoft.Phone.Info;
+using System.Resources;
+
+namespace Ixberia
+{
+    public class ImagesHelper
+    {
+
+        public string ApplicationName { get; set; }
+
+        public ImagesHelper()
+        {
+            ApplicationName = "ImageSearch";
+            
+        }
+
+        /// <summary>
+        /// A missing file is a no-op, and every storage error is swallowed, so callers never learn
+        /// whether the delete happened.
+        /// </summary>
+        public static void DeleteImage(string ImageName)
+        {
+            try
+            {
+        IsolatedStorageFile appStorage = IsolatedStorageFile.GetUserStoreForApplication();
+            if (appStorage.FileExists(ImageName) == false)
+            {
+                return;
+            }
+
+            appStorage.DeleteFile(ImageName);
+            }
+            catch
+            {
+            }
+        }
+        /// <summary>
+        /// Returns null for a missing file or for any read or decode failure. The file must hold
+        /// JPEG data.
+        /// </summary>
+        public WriteableBitmap GetImage(string ImageName)
+        {
+            try
+            {
+                IsolatedStorageFile appStorage = IsolatedStorageFile.GetUserStoreForApplication();
+                if (appStorage.FileExists(ImageName) == false)
+                {
+                    return null;
+                }
+                using (IsolatedStorageFileStream loFileStream = appStorage.OpenFile(ImageName, FileMode.Open))
+                {
+                    WriteableBitmap loImage = PictureDecoder.DecodeJpeg(loFileStream);
+                    return loImage;
+                }
+            }
+            catch
+            {
+                return null;
+            }
+        }
+
+        public void SaveImage(Image image, string imagename)
+        {
+            try
+            {
+                string FileName = imagename;
+                IsolatedStorageFile ISF = IsolatedStorageFile.GetUserStoreForApplication();
+                // Any existing file of that name is replaced. The bitmap is written as JPEG at
+                // quality 85, and failures reach the caller.
+                if (ISF.FileExists(FileName)) ISF.DeleteFile(FileName);
+                IsolatedStorageFileStream Newfile = ISF.CreateFile(FileName);
+                WriteableBitmap d1 = new WriteableBitmap(image, null);
+                d1.SaveJpeg(Newfile, d1.PixelWidth, d1.PixelHeight, 0, 85);
+                Newfile.Close();
+            }
+            catch (Exception ex)
+            {
+                string s = ex.Message;
+                throw;
+            }
+        }
+
+        /// <summary>
+        /// Uses the same encoding as the Image overload, but reports failure by returning false
+        /// instead of throwing.
+        /// </summary>
+        public bool SaveImage(BitmapImage image, string imagename)
+        {
+            try
+            {
+                string FileName = imagename;
+                IsolatedStorageFile ISF = IsolatedStorageFile.GetUserStoreForApplication();
+                if (ISF.FileExists(FileName)) ISF.DeleteFile(FileName);
+                IsolatedStorageFileStream Newfile = ISF.CreateFile(FileName);
+                WriteableBitmap d1 = new WriteableBitmap(image);
+                d1.SaveJpeg(Newfile, d1.PixelWidth, d1.PixelHeight, 0, 85);
+                Newfile.Close();
+                return true;
+            }
+            catch (Exception ex)
+            {
+                string s = ex.Message;
+                return false;
+            }
+        }
+
+        public void SaveImageToLibrary(BitmapImage image1, string imagename)
+        {
+            try
+            {
+                // The picture is first encoded to a fixed scratch file and then reopened for
+                // reading, because SavePicture takes a stream. Each call overwrites Temp1.jpg.
+                string FileName = "Temp1.jpg";
+                IsolatedStorageFile ISF = IsolatedStorageFile.GetUserStoreForApplication();
+                if (ISF.FileExists(FileName)) ISF.DeleteFile(FileName);
+                IsolatedStorageFileStream Newfile = ISF.CreateFile(FileName);
+                WriteableBitmap d1 = new WriteableBitmap((BitmapSource)image1);
+                d1.SaveJpeg(Newfile, d1.PixelWidth, d1.PixelHeight, 0, 85);
+                Newfile.Close();
+                Newfile = ISF.OpenFile(FileName, FileMode.Open, FileAccess.Read);
+                MediaLibrary library = new MediaLibrary();
+                library.SavePicture(imagename, Newfile);
+                Newfile.Close();
+            }
+            catch (Exception ex)
+            {
+                // Failures are swallowed here, so the caller cannot tell whether the library save
+                // happened.
+                string s = ex.Message;
+            }
+        }
+    }
+}
