@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.Media;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using Microsoft.Phone;
-using Microsoft.Phone.Info;
 using System.Resources;
 
 namespace Ixberia
