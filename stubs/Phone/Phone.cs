@@ -102,7 +102,7 @@ public class Phone
         foreach (var (name, element) in page.Names)
         {
             var text = Describe(element);
-            if (text != null) Out.WriteLine(name + ": " + text + ((element as UIElement)?.Visibility == Visibility.Collapsed ? " (hidden)" : ""));
+            if (text != null) Out.WriteLine(name + ": " + text + (element is UIElement { Visibility: Visibility.Collapsed } or UIElement { Opacity: 0 } ? " (hidden)" : ""));
         }
         var bar = page.ApplicationBar;
         for (int i = 0; bar != null && i < bar.Buttons.Count; i++) Out.WriteLine("button " + (i + 1) + ": " + bar.Buttons[i].Text);

@@ -16,6 +16,7 @@ namespace System.Windows
     public class UIElement : DependencyObject
     {
         public Visibility Visibility { get; set; }
+        public double Opacity { get; set; } = 1;
         public event EventHandler<Input.ManipulationCompletedEventArgs> ManipulationCompleted;
     }
 
