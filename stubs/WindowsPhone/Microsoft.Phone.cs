@@ -108,15 +108,13 @@ namespace Microsoft.Phone.Controls
 
         public event EventHandler<NavigationEventArgs> LoadCompleted;
 
-        public void Navigate(Uri uri)
-        {
-            (Source, Html) = (uri, null);
-            Dispatcher.BeginInvoke(() => LoadCompleted?.Invoke(this, new NavigationEventArgs()));
-        }
+        public void Navigate(Uri uri) => Load(uri, null);
 
-        public void NavigateToString(string html)
+        public void NavigateToString(string html) => Load(null, html);
+
+        void Load(Uri source, string html)
         {
-            (Source, Html) = (null, html);
+            (Source, Html) = (source, html);
             Dispatcher.BeginInvoke(() => LoadCompleted?.Invoke(this, new NavigationEventArgs()));
         }
     }
