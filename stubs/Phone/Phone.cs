@@ -133,7 +133,7 @@ public class Phone
                 "/__utm.gif" => ("image/gif", Analytics(request)),
                 "/xml.aspx" => ("text/xml", Encoding.UTF8.GetBytes(Search(request.QueryString["Query"]))),
                 _ when path.StartsWith("/images/") => ("image/jpeg", File.ReadAllBytes(Path.Combine(images, file))),
-                _ => ("text/html", Encoding.UTF8.GetBytes("<html><body><h1>" + file + "</h1><img src='" + server + "images/" + Uri.EscapeDataString(file) + "'/></body></html>"))
+                _ => ("text/html", Encoding.UTF8.GetBytes("<html><body><h1>" + file + "</h1><img src='" + ImageAddress(file) + "'/></body></html>"))
             };
             context.Response.ContentType = type;
             context.Response.ContentLength64 = body.Length;
@@ -160,8 +160,10 @@ public class Phone
         var found = Directory.GetFiles(images).Select(Path.GetFileName).Where(f => words.All(w => f.Contains(w, StringComparison.OrdinalIgnoreCase)));
         return new XElement("SearchResponse", new XElement(ns + "Image", new XElement(ns + "Results", found.Select(f => new XElement(ns + "ImageResult",
             new XElement(ns + "Title", Path.GetFileNameWithoutExtension(f)),
-            new XElement(ns + "MediaUrl", server + "images/" + Uri.EscapeDataString(f)),
+            new XElement(ns + "MediaUrl", ImageAddress(f)),
             new XElement(ns + "Url", server + "pages/" + Uri.EscapeDataString(f)),
-            new XElement(ns + "Thumbnail", server + "images/" + Uri.EscapeDataString(f))))))).ToString();
+            new XElement(ns + "Thumbnail", ImageAddress(f))))))).ToString();
     }
+
+    string ImageAddress(string file) => server + "images/" + Uri.EscapeDataString(file);
 }
