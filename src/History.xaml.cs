@@ -52,9 +52,8 @@ namespace Ixberia
 
         private void ImagesPanel_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if (IsLoading) return;
-            // Clearing the list can raise SelectionChanged with no selected item, so this cast
-            // reads a null SelectedItem in that case.
+            // Clearing the list can raise SelectionChanged with no selected item; that is no pick.
+            if (IsLoading || ImagesPanel.SelectedItem == null) return;
             Global.NavegarDeseHistorial = ((TextBlock)ImagesPanel.SelectedItem).Text;
             if (NavigationService.CanGoBack) NavigationService.GoBack();
         }

@@ -201,8 +201,8 @@ namespace Ixberia
         {
             GuardarSalida();
             string webUrl = Global.WebUrl;
-            // The web URL is appended to the query string without escaping.
-            NavigationService.Navigate(new Uri("/BrowserPage.xaml?url=" + webUrl, UriKind.Relative));
+            // The web URL is escaped so its own query string and fragment stay in the value.
+            NavigationService.Navigate(new Uri("/BrowserPage.xaml?url=" + Uri.EscapeDataString(webUrl), UriKind.Relative));
         }
 
         private void ApplicationBarMenuItem_Click_2(object sender, EventArgs e)

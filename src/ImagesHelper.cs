@@ -76,10 +76,11 @@ namespace Ixberia
                 // Any existing file of that name is replaced. The bitmap is written as JPEG at
                 // quality 85, and failures reach the caller.
                 if (ISF.FileExists(FileName)) ISF.DeleteFile(FileName);
-                IsolatedStorageFileStream Newfile = ISF.CreateFile(FileName);
-                WriteableBitmap d1 = new WriteableBitmap(image, null);
-                d1.SaveJpeg(Newfile, d1.PixelWidth, d1.PixelHeight, 0, 85);
-                Newfile.Close();
+                using (IsolatedStorageFileStream Newfile = ISF.CreateFile(FileName))
+                {
+                    WriteableBitmap d1 = new WriteableBitmap(image, null);
+                    d1.SaveJpeg(Newfile, d1.PixelWidth, d1.PixelHeight, 0, 85);
+                }
             }
             catch (Exception ex)
             {
@@ -99,10 +100,11 @@ namespace Ixberia
                 string FileName = imagename;
                 IsolatedStorageFile ISF = IsolatedStorageFile.GetUserStoreForApplication();
                 if (ISF.FileExists(FileName)) ISF.DeleteFile(FileName);
-                IsolatedStorageFileStream Newfile = ISF.CreateFile(FileName);
-                WriteableBitmap d1 = new WriteableBitmap(image);
-                d1.SaveJpeg(Newfile, d1.PixelWidth, d1.PixelHeight, 0, 85);
-                Newfile.Close();
+                using (IsolatedStorageFileStream Newfile = ISF.CreateFile(FileName))
+                {
+                    WriteableBitmap d1 = new WriteableBitmap(image);
+                    d1.SaveJpeg(Newfile, d1.PixelWidth, d1.PixelHeight, 0, 85);
+                }
                 return true;
             }
             catch (Exception ex)
@@ -121,14 +123,16 @@ namespace Ixberia
                 string FileName = "Temp1.jpg";
                 IsolatedStorageFile ISF = IsolatedStorageFile.GetUserStoreForApplication();
                 if (ISF.FileExists(FileName)) ISF.DeleteFile(FileName);
-                IsolatedStorageFileStream Newfile = ISF.CreateFile(FileName);
-                WriteableBitmap d1 = new WriteableBitmap((BitmapSource)image1);
-                d1.SaveJpeg(Newfile, d1.PixelWidth, d1.PixelHeight, 0, 85);
-                Newfile.Close();
-                Newfile = ISF.OpenFile(FileName, FileMode.Open, FileAccess.Read);
-                MediaLibrary library = new MediaLibrary();
-                library.SavePicture(imagename, Newfile);
-                Newfile.Close();
+                using (IsolatedStorageFileStream Newfile = ISF.CreateFile(FileName))
+                {
+                    WriteableBitmap d1 = new WriteableBitmap((BitmapSource)image1);
+                    d1.SaveJpeg(Newfile, d1.PixelWidth, d1.PixelHeight, 0, 85);
+                }
+                using (IsolatedStorageFileStream Newfile = ISF.OpenFile(FileName, FileMode.Open, FileAccess.Read))
+                {
+                    MediaLibrary library = new MediaLibrary();
+                    library.SavePicture(imagename, Newfile);
+                }
             }
             catch (Exception ex)
             {

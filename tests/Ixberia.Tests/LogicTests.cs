@@ -33,6 +33,10 @@ namespace Ixberia.Tests
             PageTracker.AppID = null;
             var error = Assert.Throws<Exception>(() => PageTracker.trackEvent("Cat", "Act", "Lab"));
             Assert.Equal("PageTracker Eror: Debe especificar un AppID", error.Message);
+            PageTracker.ReferrerUrl = "http://YOUR_SITE/";
+            PageTracker.trackEvent("Cat", "Act", "Lab", "UA-5");
+            PageTracker.AppID = "UA-6";
+            Assert.Throws<Exception>(() => PageTracker.trackEvent("Cat", "Act", "Lab", null));
         }
 
         [Fact]

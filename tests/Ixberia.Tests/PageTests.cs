@@ -56,6 +56,7 @@ namespace Ixberia.Tests
         public void BrowserPageOpensTheImagesWebPage()
         {
             OpenImage();
+            Global.WebUrl += "?size=large&page=2#top";
             Phone.Do("menu 1");
             Assert.IsType<BrowserPage>(Phone.Frame.Content);
             Assert.Equal(Global.WebUrl, Named<WebBrowser>("webBrowser1").Source.ToString());

@@ -58,6 +58,7 @@ namespace ixberia.utils.stats
 
         public void StartTimer(int interval)
         {
+            StopTimer();
             _timerStarted = true;
             _dispatcherTimer = new DispatcherTimer();
             // The interval is in whole seconds, so 30 gives a tick every 30 seconds.

@@ -6,10 +6,10 @@ namespace ixberia.utils.stats.google
         public static string AppID { get;  set; }
         public static string ReferrerUrl { get; set; }
 
-        static void ValidateParams()
+        static void ValidateParams(string appID)
         {
           // Only null fails; empty strings pass.
-          if (AppID == null)
+          if (appID == null)
                 throw new Exception("PageTracker Eror: Debe especificar un AppID");
 
             if (ReferrerUrl == null)
@@ -27,7 +27,7 @@ namespace ixberia.utils.stats.google
         public static void trackPageView(string urlPageView,string appID)
         {
             AppID = appID;
-            ValidateParams();
+            ValidateParams(AppID);
             GoogleAnalyticsTracker tracker = new GoogleAnalyticsTracker(AppID);
             tracker.wTrack(new AnalyticsData
             {
@@ -44,7 +44,7 @@ namespace ixberia.utils.stats.google
         {
             ReferrerUrl = referrerUrl;
             AppID = appID;
-            ValidateParams();
+            ValidateParams(AppID);
             GoogleAnalyticsTracker tracker = new GoogleAnalyticsTracker(AppID);
             tracker.wTrack(new AnalyticsData
             {
@@ -60,13 +60,12 @@ namespace ixberia.utils.stats.google
         }
 
         /// <summary>
-        /// This AppID parameter hides the property. The tracker uses the parameter, while
-        /// validation still checks the shared AppID. Events report ReferrerUrl as the requested
-        /// path.
+        /// This AppID parameter hides the property. Validation and the tracker use the parameter.
+        /// Events report ReferrerUrl as the requested path.
         /// </summary>
         public static void trackEvent(string category,string action,string label,string AppID)
         {
-            ValidateParams();
+            ValidateParams(AppID);
 
             GoogleAnalyticsTracker tracker = new GoogleAnalyticsTracker(AppID);
             tracker.wTrack(new AnalyticsEventData(category,action,label)
