@@ -21,7 +21,7 @@ namespace Ixberia
 
                 }
 
-            }catch(Exception e)
+            }catch(Exception)
             {
                 //No llego a cargar el historial
             }

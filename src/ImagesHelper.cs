@@ -57,8 +57,7 @@ namespace Ixberia
                 }
                 using (IsolatedStorageFileStream loFileStream = appStorage.OpenFile(ImageName, FileMode.Open))
                 {
-                    WriteableBitmap loImage = PictureDecoder.DecodeJpeg(loFileStream);
-                    return loImage;
+                    return PictureDecoder.DecodeJpeg(loFileStream);
                 }
             }
             catch
@@ -69,23 +68,14 @@ namespace Ixberia
 
         public void SaveImage(Image image, string imagename)
         {
-            try
+            IsolatedStorageFile ISF = IsolatedStorageFile.GetUserStoreForApplication();
+            // Any existing file of that name is replaced. The bitmap is written as JPEG at
+            // quality 85, and failures reach the caller.
+            if (ISF.FileExists(imagename)) ISF.DeleteFile(imagename);
+            using (IsolatedStorageFileStream Newfile = ISF.CreateFile(imagename))
             {
-                string FileName = imagename;
-                IsolatedStorageFile ISF = IsolatedStorageFile.GetUserStoreForApplication();
-                // Any existing file of that name is replaced. The bitmap is written as JPEG at
-                // quality 85, and failures reach the caller.
-                if (ISF.FileExists(FileName)) ISF.DeleteFile(FileName);
-                using (IsolatedStorageFileStream Newfile = ISF.CreateFile(FileName))
-                {
-                    WriteableBitmap d1 = new WriteableBitmap(image, null);
-                    d1.SaveJpeg(Newfile, d1.PixelWidth, d1.PixelHeight, 0, 85);
-                }
-            }
-            catch (Exception ex)
-            {
-                string s = ex.Message;
-                throw;
+                WriteableBitmap bitmap = new WriteableBitmap(image, null);
+                bitmap.SaveJpeg(Newfile, bitmap.PixelWidth, bitmap.PixelHeight, 0, 85);
             }
         }
 
@@ -97,19 +87,17 @@ namespace Ixberia
         {
             try
             {
-                string FileName = imagename;
                 IsolatedStorageFile ISF = IsolatedStorageFile.GetUserStoreForApplication();
-                if (ISF.FileExists(FileName)) ISF.DeleteFile(FileName);
-                using (IsolatedStorageFileStream Newfile = ISF.CreateFile(FileName))
+                if (ISF.FileExists(imagename)) ISF.DeleteFile(imagename);
+                using (IsolatedStorageFileStream Newfile = ISF.CreateFile(imagename))
                 {
-                    WriteableBitmap d1 = new WriteableBitmap(image);
-                    d1.SaveJpeg(Newfile, d1.PixelWidth, d1.PixelHeight, 0, 85);
+                    WriteableBitmap bitmap = new WriteableBitmap(image);
+                    bitmap.SaveJpeg(Newfile, bitmap.PixelWidth, bitmap.PixelHeight, 0, 85);
                 }
                 return true;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string s = ex.Message;
                 return false;
             }
         }
@@ -125,8 +113,8 @@ namespace Ixberia
                 if (ISF.FileExists(FileName)) ISF.DeleteFile(FileName);
                 using (IsolatedStorageFileStream Newfile = ISF.CreateFile(FileName))
                 {
-                    WriteableBitmap d1 = new WriteableBitmap((BitmapSource)image1);
-                    d1.SaveJpeg(Newfile, d1.PixelWidth, d1.PixelHeight, 0, 85);
+                    WriteableBitmap bitmap = new WriteableBitmap(image1);
+                    bitmap.SaveJpeg(Newfile, bitmap.PixelWidth, bitmap.PixelHeight, 0, 85);
                 }
                 using (IsolatedStorageFileStream Newfile = ISF.OpenFile(FileName, FileMode.Open, FileAccess.Read))
                 {
@@ -134,11 +122,10 @@ namespace Ixberia
                     library.SavePicture(imagename, Newfile);
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // Failures are swallowed here, so the caller cannot tell whether the library save
                 // happened.
-                string s = ex.Message;
             }
         }
     }
