@@ -40,17 +40,14 @@ namespace Ixberia
         // ComposeHTML with a black page is the best way to show a picture in more than one resolution
         private void LoadBlackPage()
         {
-            // The format string has no placeholder, so MediaUrl has no effect on this page.
-            string responseString = string.Format("<HTML><head></head><Body bgcolor='#000000'></Body></HTML>", Global.MediaUrl);
-            webBrowser1.NavigateToString(responseString);
+            webBrowser1.NavigateToString("<HTML><head></head><Body bgcolor='#000000'></Body></HTML>");
         }
 
         private string ComposeHTML()
         {
             // The URL goes inside a single-quoted attribute, so it is escaped first; a quote in it
             // would otherwise close the src attribute.
-            string responseString = string.Format("<HTML><head></head><Body height='100%' bgcolor='#000000'><center><img src='{0}'/></center></Body></HTML>", EncodeAttribute(Global.MediaUrl));
-            return responseString;
+            return string.Format("<HTML><head></head><Body height='100%' bgcolor='#000000'><center><img src='{0}'/></center></Body></HTML>", EncodeAttribute(Global.MediaUrl));
         }
 
         /// <summary>
@@ -174,7 +171,6 @@ namespace Ixberia
 
         void bi_ImageOpened(object sender, RoutedEventArgs e)
         {
-            bitmapImageG = new BitmapImage();
             // The sender is the BitmapImage created in Loaded; keeping it lets Save write the
             // downloaded image.
             bitmapImageG = (BitmapImage)sender;
