@@ -62,7 +62,7 @@ namespace Ixberia
         /// Clears the visible list, the in-memory history and the persisted copy, in that order, so
         /// the screen and storage stay in step.
         /// </summary>
-        private void ApplicationBarMenuItem_Click(object sender, EventArgs e)
+        private void borrarBtn_Click(object sender, EventArgs e)
         {
             ImagesPanel.Items.Clear();
             ManageHistory.historial.Clear();
@@ -78,7 +78,7 @@ namespace Ixberia
             var borrarBtn = new Microsoft.Phone.Shell.ApplicationBarIconButton(
                 new Uri("/Img/appbar.delete.rest.png", UriKind.Relative));
             borrarBtn.Text = AppResources.Borrar;
-            borrarBtn.Click += ApplicationBarMenuItem_Click;
+            borrarBtn.Click += borrarBtn_Click;
             ApplicationBar.Buttons.Add(borrarBtn);
         }
     }

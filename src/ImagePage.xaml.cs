@@ -99,13 +99,13 @@ namespace Ixberia
             var guardarBtn = new Microsoft.Phone.Shell.ApplicationBarIconButton(
                 new Uri("/Img/appbar.save.rest.png", UriKind.Relative));
             guardarBtn.Text = AppResources.Guardar;
-            guardarBtn.Click += ApplicationBarMenuItem_Click;
+            guardarBtn.Click += guardarBtn_Click;
             ApplicationBar.Buttons.Add(guardarBtn);
 
             var shareBtn = new Microsoft.Phone.Shell.ApplicationBarIconButton(
                 new Uri("/Img/appbar.feature.email.rest.png", UriKind.Relative));
             shareBtn.Text = AppResources.Compartir;
-            shareBtn.Click += ApplicationBarIconButton_Click;
+            shareBtn.Click += shareBtn_Click;
             ApplicationBar.Buttons.Add(shareBtn);
 
             // The Dropbox and Facebook buttons and menu items only show the buy-full-version
@@ -182,7 +182,7 @@ namespace Ixberia
         /// Save uses bitmapImageG, which is set only after ImageOpened; before that it is still
         /// null.
         /// </summary>
-        private void ApplicationBarMenuItem_Click(object sender, EventArgs e)
+        private void guardarBtn_Click(object sender, EventArgs e)
         {
             var il = new ImagesHelper();
             // The file name is the last path segment of the media URL.
@@ -212,7 +212,7 @@ namespace Ixberia
         {
         }
 
-        private void ApplicationBarIconButton_Click(object sender, EventArgs e)
+        private void shareBtn_Click(object sender, EventArgs e)
         {
             GuardarSalida();
             PageTracker.trackEvent("ImageSearcherLite", "EnviarEmail", Path.GetFileName(Global.MediaUrl));
