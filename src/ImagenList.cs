@@ -24,27 +24,27 @@ namespace Ixberia
         private const string IMAGE_NS = "http://schemas.microsoft.com/LiveSearch/2008/04/XML/multimedia";
 
         /// <summary>
-        /// Parses the argument as XML text, not as an address to fetch. Returns null, not an empty
-        /// list, when no Results element has children.
+        /// Parses the search service's XML answer. Returns null, not an empty list, when no Results
+        /// element has children.
         /// </summary>
-        public static ImageCollection LoadFrom(string uri)
+        public static ImageCollection LoadFrom(string xml)
         {
-            XDocument xImageResponse = XDocument.Parse(uri);
-            System.Collections.Generic.IEnumerable<XNode> imageResults = from imageUris in xImageResponse.Descendants(XName.Get("Results", IMAGE_NS)).Nodes() select imageUris;
+            XDocument xImageResponse = XDocument.Parse(xml);
+            System.Collections.Generic.IEnumerable<XNode> imageResults = from imageResult in xImageResponse.Descendants(XName.Get("Results", IMAGE_NS)).Nodes() select imageResult;
 
             if (imageResults.Count() > 0)
             {
-                var imageSearchResults = new ImageCollection(from uris in imageResults
+                var imageSearchResults = new ImageCollection(from result in imageResults
                                                              select new ImageItem
                                                                  {
                                                                      // Each result node must be an element with Url,
                                                                      // MediaUrl, Title and Thumbnail children in
                                                                      // IMAGE_NS. All text inside Thumbnail, nested text
                                                                      // included, becomes ThumbnailUrl.
-                                                                     Url = ((XElement)uris).Element(XName.Get("Url", IMAGE_NS)).Value,
-                                                                     MediaUrl = ((XElement)uris).Element(XName.Get("MediaUrl", IMAGE_NS)).Value,
-                                                                     Title = ((XElement)uris).Element(XName.Get("Title", IMAGE_NS)).Value,
-                                                                     ThumbnailUrl = ((XElement)uris).Element(XName.Get("Thumbnail", IMAGE_NS)).Value
+                                                                     Url = ((XElement)result).Element(XName.Get("Url", IMAGE_NS)).Value,
+                                                                     MediaUrl = ((XElement)result).Element(XName.Get("MediaUrl", IMAGE_NS)).Value,
+                                                                     Title = ((XElement)result).Element(XName.Get("Title", IMAGE_NS)).Value,
+                                                                     ThumbnailUrl = ((XElement)result).Element(XName.Get("Thumbnail", IMAGE_NS)).Value
                                                                  });
                 return imageSearchResults;
             }
