@@ -60,14 +60,14 @@ namespace ixberia.utils.stats.google
         }
 
         /// <summary>
-        /// This AppID parameter hides the property. Validation and the tracker use the parameter.
-        /// Events report ReferrerUrl as the requested path.
+        /// Validation and the tracker use the given appID. Events report ReferrerUrl as the
+        /// requested path.
         /// </summary>
-        public static void trackEvent(string category,string action,string label,string AppID)
+        public static void trackEvent(string category,string action,string label,string appID)
         {
-            ValidateParams(AppID);
+            ValidateParams(appID);
 
-            GoogleAnalyticsTracker tracker = new GoogleAnalyticsTracker(AppID);
+            GoogleAnalyticsTracker tracker = new GoogleAnalyticsTracker(appID);
             tracker.wTrack(new AnalyticsEventData(category,action,label)
                                 {Referrer = ReferrerUrl, RequestedPath = ReferrerUrl});
         }    
