@@ -15,7 +15,7 @@ namespace Ixberia.Tests
             PageTracker.trackPageView("/Image", "UA-2");
             PageTracker.trackEvent("Cat", "Act", "Lab");
             PageTracker.trackEvent("Cat", "Act", "Other", "UA-3");
-            new GoogleAnalyticsTracker("UA-4").wTrack(new AnalyticsEventData("C", "A", "L", 7) { CustomProperties = { ["utmcs"] = "UTF-8" } });
+            new GoogleAnalyticsTracker("UA-4").Track(new AnalyticsEventData("C", "A", "L", 7) { CustomProperties = { ["utmcs"] = "UTF-8" } });
             Dispatcher.UI.Run();
 
             var hits = Screen.ToString().Split('\n').Where(line => line.StartsWith("analytics: ")).ToList();

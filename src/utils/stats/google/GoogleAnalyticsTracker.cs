@@ -20,7 +20,7 @@ namespace ixberia.utils.stats.google
             _appID = appID;
         }
 
-        public void wTrack(AnalyticsData data)
+        public void Track(AnalyticsData data)
         {
             long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             var parameters = new Dictionary<string, string>

@@ -29,7 +29,7 @@ namespace ixberia.utils.stats.google
             AppID = appID;
             ValidateParams(AppID);
             GoogleAnalyticsTracker tracker = new GoogleAnalyticsTracker(AppID);
-            tracker.wTrack(new AnalyticsData
+            tracker.Track(new AnalyticsData
             {
                 RequestedPath = urlPageView,
                 Referrer = ReferrerUrl
@@ -46,7 +46,7 @@ namespace ixberia.utils.stats.google
             AppID = appID;
             ValidateParams(AppID);
             GoogleAnalyticsTracker tracker = new GoogleAnalyticsTracker(AppID);
-            tracker.wTrack(new AnalyticsData
+            tracker.Track(new AnalyticsData
             {
                 RequestedPath = urlPageView,
                 Referrer = ReferrerUrl
@@ -68,7 +68,7 @@ namespace ixberia.utils.stats.google
             ValidateParams(appID);
 
             GoogleAnalyticsTracker tracker = new GoogleAnalyticsTracker(appID);
-            tracker.wTrack(new AnalyticsEventData(category,action,label)
+            tracker.Track(new AnalyticsEventData(category,action,label)
                                 {Referrer = ReferrerUrl, RequestedPath = ReferrerUrl});
         }    
     }
