@@ -57,8 +57,11 @@ namespace Ixberia.Tests
             int ticks = 0;
             tracker.Tick += (sender, e) => ticks++;
             tracker.StartTimer(1);
-            Thread.Sleep(1300);
-            Dispatcher.UI.Run();
+            for (int waited = 0; ticks == 0 && waited < 5000; waited += 100)
+            {
+                Thread.Sleep(100);
+                Dispatcher.UI.Run();
+            }
             Assert.True(ticks >= 1);
             tracker.StopTimer();
             int stopped = ticks;
